@@ -1,13 +1,5 @@
 using UnityEngine;
 
-public enum PipeRoot
-{
-    Curve,
-    Straight,
-    Triple,
-}
-
-
 public class PipelineController : MonoBehaviour {
 
     public const float ROT_SPEED = -400.0f;

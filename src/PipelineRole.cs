@@ -300,8 +300,6 @@ public class PipelineRole : MonoBehaviour {
 
 					gotScore *= 3;
 
-					UpdateScore(gotScore);
-
 					//カットイン再生！とスコア表示
 					mTodayCutin.CutIn(gotScore);
 				}

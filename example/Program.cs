@@ -73,16 +73,15 @@ public static class Program
 	{
 		Console.WriteLine("[" + Application.loadedLevelName + "]");
 
-		PipelineController[] pipes = Object.FindObjectsOfType<PipelineController>();
+		PipelineController[,] board = Board();
 
-		for (int y = PipelineRole.COUNT_Y - 1; y >= 0 && pipes.Length > 0; --y)
+		for (int y = PipelineRole.COUNT_Y - 1; y >= 0 && Object.FindObjectsOfType<PipelineRole>().Length > 0; --y)
 		{
 			string row = "";
 
 			for (int x = 0; x < PipelineRole.COUNT_X; ++x)
 			{
-				PipelineController pipe = pipes.FirstOrDefault(p => p.transform.position.x == x && p.transform.position.y == y && p.transform.position.z == 0);
-				row += pipe == null ? " . " : Glyph(pipe);
+				row += board[x, y] == null ? " . " : Glyph(board[x, y]);
 			}
 
 			Console.WriteLine(row);
@@ -99,6 +98,19 @@ public static class Program
 		}
 
 		Console.WriteLine("Buttons: " + string.Join(" ", Object.FindObjectsOfType<Button>().Select(b => b.gameObject.name)));
+	}
+
+	//ます目に止まっているパイプ（飛んでいるもの、落ちているものは入らない）
+	public static PipelineController[,] Board()
+	{
+		PipelineController[,] board = new PipelineController[PipelineRole.COUNT_X, PipelineRole.COUNT_Y];
+
+		foreach (PipelineController pipe in Object.FindObjectsOfType<PipelineController>().Where(p => p.transform.position.z == 0 && p.IsEndGotoY()))
+		{
+			board[(int)pipe.transform.position.x, (int)pipe.transform.position.y] = pipe;
+		}
+
+		return board;
 	}
 
 	//コインは $、水は ~

@@ -48,19 +48,6 @@ public class GameTests
 		get { return Object.FindObjectsOfType<PipelineRole>()[0]; }
 	}
 
-	//止まっているパイプを盤面の位置に
-	private static PipelineController[,] Board()
-	{
-		PipelineController[,] board = new PipelineController[PipelineRole.COUNT_X, PipelineRole.COUNT_Y];
-
-		foreach (PipelineController pipe in Object.FindObjectsOfType<PipelineController>().Where(p => p.transform.position.z == 0 && p.IsEndGotoY()))
-		{
-			board[(int)pipe.transform.position.x, (int)pipe.transform.position.y] = pipe;
-		}
-
-		return board;
-	}
-
 	private static List<PipelineController> Wet()
 	{
 		return Object.FindObjectsOfType<PipelineController>().Where(p => p.GetComponent<SpriteRenderer>().sprite.name.StartsWith("Water")).ToList();
@@ -75,7 +62,7 @@ public class GameTests
 	//右上から、向かい合って開いた口を通って水が届くパイプ
 	private static HashSet<PipelineController> Reached()
 	{
-		PipelineController[,] board = Board();
+		PipelineController[,] board = Program.Board();
 		HashSet<PipelineController> reached = new HashSet<PipelineController>();
 		Stack<int[]> cells = new Stack<int[]>();
 		cells.Push(new int[] { 4, 6 });
@@ -148,7 +135,7 @@ public class GameTests
 		PipelineRole role = Role;
 		int score = role.mScore;
 		Stack<int[]> path = new Stack<int[]>();
-		Assert.True(FindPath(Board(), 4, 6, -1, path, through));
+		Assert.True(FindPath(Program.Board(), 4, 6, -1, path, through));
 
 		foreach (int[] step in path)
 		{
@@ -167,7 +154,7 @@ public class GameTests
 	{
 		Load("gamescene");
 		Program.Run("wait 1");
-		PipelineController corner = Board()[4, 6];
+		PipelineController corner = Program.Board()[4, 6];
 		int turn = corner.Turn4;
 
 		Assert.Equal(1, Find<Image>("Ready").color.a, 3);
@@ -189,7 +176,7 @@ public class GameTests
 	public void TapTurnsAPipeClockwiseAndWaterFollows()
 	{
 		StartGame();
-		PipelineController corner = Board()[4, 6];
+		PipelineController corner = Program.Board()[4, 6];
 
 		for (int tap = 0; tap < 4; ++tap)
 		{
@@ -208,7 +195,7 @@ public class GameTests
 	public void CompletedLineScoresFliesOffAndRefills()
 	{
 		StartGame();
-		PipelineController[,] before = Board();
+		PipelineController[,] before = Program.Board();
 		PipelineController corner = before[4, 6];
 
 		int wet = CompleteLine();
@@ -223,7 +210,7 @@ public class GameTests
 		Assert.Equal(timer, TextOf("Timer"));
 
 		Program.Run("wait 5");
-		PipelineController[,] after = Board();
+		PipelineController[,] after = Program.Board();
 		Assert.All(flown, p => Assert.DoesNotContain(p.gameObject, Engine.mObjects));
 		for (int x = 0; x < PipelineRole.COUNT_X; ++x)
 		{
@@ -306,7 +293,7 @@ public class GameTests
 	public void TimeUpLocksTheBoardAndPrintsTheResult()
 	{
 		StartGame();
-		PipelineController corner = Board()[4, 6];
+		PipelineController corner = Program.Board()[4, 6];
 		Program.Run("wait 59.5");
 		Assert.Null(GameObject.Find("ResultPrint"));
 

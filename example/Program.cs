@@ -74,8 +74,9 @@ public static class Program
 		Console.WriteLine("[" + Application.loadedLevelName + "]");
 
 		PipelineController[,] board = Board();
+		bool isGameScene = Object.FindObjectsOfType<PipelineRole>().Length > 0;
 
-		for (int y = PipelineRole.COUNT_Y - 1; y >= 0 && Object.FindObjectsOfType<PipelineRole>().Length > 0; --y)
+		for (int y = PipelineRole.COUNT_Y - 1; y >= 0 && isGameScene; --y)
 		{
 			string row = "";
 

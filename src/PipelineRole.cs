@@ -215,6 +215,7 @@ public class PipelineRole : MonoBehaviour {
 								this.mPipes[x, y].SetPos(new Vector3(mLBPos.x + mSpaceSize.x * x, mLBPos.y + mSpaceSize.y * y + 7, 0));
 								this.mPipes[x, y].GotoY(GetBlockY(y));
 								this.mPipes[x, y].Init();
+								this.mPipes[x, y].SetLock(true);
 								
 								clone.SetActive(true);
 							}
@@ -251,7 +252,7 @@ public class PipelineRole : MonoBehaviour {
             }
 
 			bool isOutGoal = false;
-			isOutGoal = SearchRecursive(fromX, fromY, Direction.Right, 1);
+			isOutGoal = this.mPipes[fromX, fromY].IsCanIn(Direction.Right) && SearchRecursive(fromX, fromY, Direction.Right, 1);
 
 			if(isOutGoal)
 			{

@@ -59,13 +59,16 @@ public class GameTests
 		return Enumerable.Range(0, 4).Select(dir => pipe.IsCanIn((Direction)((dir + 4 - turn) % 4))).ToArray();
 	}
 
-	//右上から、向かい合って開いた口を通って水が届くパイプ
+	//右から右上に入り、向かい合って開いた口を通って水が届くパイプ
 	private static HashSet<PipelineController> Reached()
 	{
 		PipelineController[,] board = Program.Board();
 		HashSet<PipelineController> reached = new HashSet<PipelineController>();
 		Stack<int[]> cells = new Stack<int[]>();
-		cells.Push(new int[] { 4, 6 });
+		if (Sides(board[4, 6])[1])
+		{
+			cells.Push(new int[] { 4, 6 });
+		}
 
 		while (cells.Count > 0)
 		{
@@ -91,7 +94,7 @@ public class GameTests
 		return reached;
 	}
 
-	//右上から下の段の外まで水がつながる道を探す（through があればそこを通る）。道は {x, y, 回す数}
+	//右から右上に入り、下の段の外まで水がつながる道を探す（through があればそこを通る）。道は {x, y, 回す数}
 	private static bool FindPath(PipelineController[,] board, int x, int y, int from, Stack<int[]> path, PipelineController through)
 	{
 		if (y < 0)
@@ -108,7 +111,7 @@ public class GameTests
 		{
 			bool[] sides = Sides(board[x, y], turn);
 
-			if (from >= 0 && !sides[from])
+			if (!sides[from])
 			{
 				continue;
 			}
@@ -135,7 +138,7 @@ public class GameTests
 		PipelineRole role = Role;
 		int score = role.mScore;
 		Stack<int[]> path = new Stack<int[]>();
-		Assert.True(FindPath(Program.Board(), 4, 6, -1, path, through));
+		Assert.True(FindPath(Program.Board(), 4, 6, 1, path, through));
 
 		foreach (int[] step in path)
 		{
@@ -152,7 +155,8 @@ public class GameTests
 	[Fact]
 	public void ReadyScreenStartsTheGame()
 	{
-		Load("gamescene");
+		//この種では右上のパイプが右に開いている
+		Load("gamescene", 6);
 		Program.Run("wait 1");
 		PipelineController corner = Program.Board()[4, 6];
 		int turn = corner.Turn4;
@@ -208,6 +212,17 @@ public class GameTests
 		Assert.True(flown.Max(p => p.mCompleteParticle.startDelay) > 0.05f);
 		Program.Run("wait 1");
 		Assert.Equal(timer, TextOf("Timer"));
+
+		//降ってくる新しいパイプは、止まるまでタップで回らない
+		PipelineController falling = null;
+		while (falling == null)
+		{
+			Program.Run("wait 0.02");
+			falling = Object.FindObjectsOfType<PipelineController>().FirstOrDefault(p => !before.Cast<PipelineController>().Contains(p));
+		}
+		int fallingTurn = falling.Turn4;
+		Program.Run("tap " + falling.transform.position.x + " " + falling.transform.position.y);
+		Assert.Equal(fallingTurn, falling.Turn4);
 
 		Program.Run("wait 5");
 		PipelineController[,] after = Program.Board();
@@ -276,7 +291,7 @@ public class GameTests
 	public void CoinPipeInACompletedLineSavesACoin()
 	{
 		//この種では一列目のあとにコインのパイプが降ってくる
-		StartGame(4);
+		StartGame(8);
 		Assert.DoesNotContain(Object.FindObjectsOfType<PipelineController>(), p => p.IsCoin());
 		CompleteLine();
 		Program.Run("wait 5");

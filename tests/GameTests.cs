@@ -215,11 +215,12 @@ public class GameTests
 
 		//降ってくる新しいパイプは、止まるまでタップで回らない
 		PipelineController falling = null;
-		while (falling == null)
+		for (int frame = 0; frame < 250 && falling == null; ++frame)
 		{
 			Program.Run("wait 0.02");
 			falling = Object.FindObjectsOfType<PipelineController>().FirstOrDefault(p => !before.Cast<PipelineController>().Contains(p));
 		}
+		Assert.NotNull(falling);
 		int fallingTurn = falling.Turn4;
 		Program.Run("tap " + falling.transform.position.x + " " + falling.transform.position.y);
 		Assert.Equal(fallingTurn, falling.Turn4);

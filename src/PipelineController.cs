@@ -13,7 +13,7 @@ public class PipelineController : MonoBehaviour {
 	private bool mIsLocked = false;
 
 	private float mGotoY = 0;
-	private float mRightBodyGravityBackup;
+	private float mRigidBodyGravityBackup;
 
 	private PipeRoot mRoot = PipeRoot.Triple;
 
@@ -45,7 +45,7 @@ public class PipelineController : MonoBehaviour {
 	// Use this for initialization
 	void Start () 
 	{
-		mRightBodyGravityBackup = rigidbody2D.gravityScale;
+		mRigidBodyGravityBackup = rigidbody2D.gravityScale;
 	}
 
 	public void Init()
@@ -173,7 +173,7 @@ public class PipelineController : MonoBehaviour {
 	{
 		mIsRigidBodyDisable = false;
 
-		rigidbody2D.gravityScale = mRightBodyGravityBackup;
+		rigidbody2D.gravityScale = mRigidBodyGravityBackup;
 
 		float rad = Random.Range(30.0f, 150.0f) / 180.0f * 3.14f;
 		float s = Random.Range(5.0f, 10.0f);

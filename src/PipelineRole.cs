@@ -346,7 +346,7 @@ public class PipelineRole : MonoBehaviour {
 				int inY = y;
 
 				//パイプ行き先に入り口
-				MoveDirecton(ref inX, ref inY, outDir);
+				MoveDirection(ref inX, ref inY, outDir);
 
 				//ゴールにぶつかった
 				if(inY < 0)
@@ -388,7 +388,7 @@ public class PipelineRole : MonoBehaviour {
 		return x < 0 || y < 0 || x >= COUNT_X || y >= COUNT_Y;
 	}
 
-	private void MoveDirecton(ref int x, ref int y, Direction dir)
+	private void MoveDirection(ref int x, ref int y, Direction dir)
 	{
 		switch (dir)
 		{

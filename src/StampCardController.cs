@@ -53,17 +53,17 @@ public class StampCardController : MonoBehaviour
 		}
 	}
 
-	public void SetMenu(bool isVisiable, string name)
+	public void SetMenu(bool isVisible, string name)
 	{
 		mMenuName = name;
 
-		SetMenu(isVisiable);
+		SetMenu(isVisible);
     }
 
 	//表示、非表示を切り替える感じ
-	public void SetMenu(bool isVisiable)
+	public void SetMenu(bool isVisible)
 	{
-		if (isVisiable)
+		if (isVisible)
 		{
 			mMenuText.text = mMenuName;
 		}

@@ -239,8 +239,8 @@ public class PipelineRole : MonoBehaviour {
 		{
 			mIsPipelineUpdate = false;
 
-			int fromX = 4;
-			int fromY = 6;
+			int fromX = COUNT_X - 1;
+			int fromY = COUNT_Y - 1;
 
             //更新前にいつものおまじない的なことをやる
             for (int x = 0; x < COUNT_X; ++x) 

@@ -41,7 +41,7 @@ public class TeutrialController : MonoBehaviour {
 			mPages[i].SetActive((i == mNowPage));
 		}
 
-		mNextButton.SetActive (mNowPage < 3);
+		mNextButton.SetActive (mNowPage < PAGE_COUNT - 1);
 		mPrevButton.SetActive (mNowPage > 0);
 	}
 

@@ -251,8 +251,7 @@ public class PipelineRole : MonoBehaviour {
                 }
             }
 
-			bool isOutGoal = false;
-			isOutGoal = this.mPipes[fromX, fromY].IsCanIn(Direction.Right) && SearchRecursive(fromX, fromY, Direction.Right, 1);
+			bool isOutGoal = this.mPipes[fromX, fromY].IsCanIn(Direction.Right) && SearchRecursive(fromX, fromY, Direction.Right, 1);
 
 			if(isOutGoal)
 			{
@@ -486,8 +485,6 @@ public class PipelineRole : MonoBehaviour {
 		//くりかえしてね
 		mRetryButton.SetActive(true);
 
-		bool updated = false;
-
 
 		//最高スコア更新ならいろいろしとく
 		if(mScore > mSaveData.mDailyHighScore)
@@ -496,8 +493,6 @@ public class PipelineRole : MonoBehaviour {
 			mResultHighScoreUpdateText.text = "本日の最高得点を更新！";
 
 			mSaveData.mDailyHighScore = mScore;
-
-			updated = true;
 		}
 
 		if(mScore > mSaveData.mHighScore)
@@ -506,8 +501,6 @@ public class PipelineRole : MonoBehaviour {
 			mResultHighScoreUpdateText.text = "最高得点を更新！";
 
 			mSaveData.mHighScore = mScore;
-
-			updated = true;
 		}
 
 		//結果表示を更新

@@ -22,10 +22,7 @@ public class SaveData
 
 		mSaveFile = Application.persistentDataPath + "/savedata.dat";
 
-		String strbuf = null;
-		{
-			strbuf = PlayerPrefs.GetString("savedata", null);
-		}
+		String strbuf = PlayerPrefs.GetString("savedata", null);
 
 
 		try
@@ -105,12 +102,8 @@ public class SaveData
 
 	public void Save()
 	{
-		TextWriter writer = null;
-
-		StringBuilder strbuild = null;
-
-		strbuild = new StringBuilder();
-		writer = new StringWriter(strbuild);
+		StringBuilder strbuild = new StringBuilder();
+		TextWriter writer = new StringWriter(strbuild);
 
 		writer.WriteLine("high_score," + mHighScore);
 		writer.WriteLine("daily_high_score," + mDailyHighScore);

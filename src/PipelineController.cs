@@ -274,7 +274,6 @@ public class PipelineController : MonoBehaviour {
 			this.mCompleteParticle.startDelay = delay;
 			this.mCompleteParticle.Play();
 		}
-		return;
 	}
 
 	public void Touch()
@@ -301,7 +300,6 @@ public class PipelineController : MonoBehaviour {
 	public void SetLock(bool isLock)
 	{
 		this.mIsLocked = isLock;
-		return;
 	}
 
 	public bool IsEndGotoY()
